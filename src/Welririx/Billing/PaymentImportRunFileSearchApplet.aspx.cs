@@ -1,0 +1,123 @@
+namespace Welririx.Billing
+{
+   using System;
+   using Welririx.Core;
+   using Welririx.Core.Data;
+   using Welririx.Search;
+   using Welririx.UI.Web.Controls;
+
+   /// <summary>
+   ///    Provides lookup of, and allows specified field(s) to be returned from, a payment import run associated with the search criteria.
+   /// </summary>
+   public class PaymentImportRunFileSearchApplet : SearchApplet
+   {
+      #region Static Variables
+
+      /// <summary>
+      ///    asp.net search page
+      /// </summary>
+      private const string m_PAYMENTIMPORTRUNFILESEARCHPage = "PaymentImportRunFileSearch.ascx";
+
+      /// <summary>
+      ///    Product family name
+      /// </summary>
+      private const string m_PRODUCTFAMILY = "Billing";
+
+      #endregion // Static Variables
+
+      #region Code generated inheritance methods
+
+      /// <summary>
+      ///    This static String identifies the asp.net search page that is associated with
+      ///    this applet. 
+      /// </summary>
+      protected override string PageUrl
+      {
+         get
+         {
+            // This path is built from a literal instead of m_PAYMENTIMPORTRUNFILESEARCHPage, so a
+            // page rename has to change both.
+            return PagePath + "/PaymentImportRunFileSearch.ascx";
+         }
+      } // PageUrl
+
+      /// <summary>
+      ///    Releases any state settings going to view state.  The settings will still exist on
+      ///    the server for the life of the asp.net page execution.
+      /// </summary>
+      protected override void CleanUpStateSettings()
+      {
+         base.CleanUpStateSettings();
+      } // CleanUpStateSettings
+      #endregion // Code generated inheritance methods
+
+      #region Applet Intialization
+
+      /// <summary>
+      ///    Initializes the search view with the runs of the given import file name.
+      /// </summary>
+      /// <param name="p_sPaymentImportFileName">The import file name to search for.</param>
+      /// <returns>
+      ///    A succeeded or failed result.
+      /// </returns>
+      public Result InitView(string p_sPaymentImportFileName)
+      {
+         Result result = Result.Success;
+
+         // The file name is matched exactly with EQ, so partial names do not find a run.
+         DBOperativeCollection searchKey = new DBOperativeCollection();
+
+         searchKey.Add(new IDOperativeByCommonID(m_PRODUCTFAMILY, 
+                                                 "PaymentImportRun.FileName", 
+                                                 ComparisonOperator.EQ, 
+                                                 p_sPaymentImportFileName));
+
+         // Both flags are passed as true, along with the file-name filter for the initial view.
+         result += base.InitView(true, true, PageUrl, searchKey);
+
+         return result;
+      } // InitView
+
+      /// <returns>
+      ///    Special <c>Result</c> that is open during data loading phase.  During this scope, a user interface may be loaded with 
+      ///    the component's status, and other initial fields and collections which may be needed during the 
+      ///    scope of this applet.  In addition, at this point this applet is ready to recieve events.
+      /// </returns>
+      protected override Result InitialLoad()
+      {
+         Result result = Result.Success;
+         result += base.InitialLoad();
+         return result;
+      } // InitialLoad
+
+      #endregion // Applet Intialization
+
+      #region Applet command event handlers
+
+      /// <returns>
+      ///    A succeeded or failed result.  It is possible that a non Success result would
+      ///    will be returned, but no message seen by the user, because the user canceled the
+      ///    search operation.
+      /// </returns>
+      public override Result PerformSearch()
+      {
+         Result result = Result.Success;
+
+         DBOperativeCollection searchKey = new DBOperativeCollection();
+
+         // A user search is always limited to keys greater than 1, so run keys 0 and 1 never
+         // appear in the results.
+         searchKey.Add(new IDOperativeByCommonID(m_PRODUCTFAMILY,
+                                                 "PaymentImportRun.PaymentImportRunKey",
+                                                 ComparisonOperator.GT,
+                                                 1));
+
+         // False is passed together with the fixed key filter; what the flag controls is decided
+         // by the SearchApplet base class.
+         result += base.PerformSearch(searchKey, false);
+
+         return result;
+      } // PerformSearch
+      #endregion // Applet command event handlers
+   } // public class PaymentImportRunFileSearchApplet
+} // namespace Welririx.Billing
