@@ -1,0 +1,4 @@
+<%@ Control Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<ww:Grid ID="gdEntries" runat="server">
+   <ww:GridColumn ID="gcName" runat="server" Text="Name" Bind="Name" />
+</ww:Grid>
