@@ -656,7 +656,7 @@ namespace Welririx.Billing
                     gscgcPaymentExceptionMessage.SortMethod = GridColumnSortMethod.None;
                     gscgcPaymentExceptionMessage.UseHTMLEditor = true;
                     subGridColumn.Columns.Add(gscgcPaymentExceptionMessage);
-                    GridColumn gscPaymentImportRunKey = new GridColumn("PaymentImportRunKey", "Run #", "gcPaymentImportRunKey");
+                    GridColumn gscPaymentImportRunKey = new GridColumn("PaymentImportRunKey", "Run #", "PaymentImportRunKey");
                     gscPaymentImportRunKey.ToolTip = "Payment Import Run #";
                     gscPaymentImportRunKey.HideAlways = false;
                     gscPaymentImportRunKey.DataType = DataType.Number;
