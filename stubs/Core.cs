@@ -119,6 +119,7 @@ namespace Welririx.Core
       public static string DatabaseFile = NullDefault.StringDefault;
       public static string EmployeeID = NullDefault.StringDefault;
       public static int PageSize = 10;
+      private static bool s_bModulesLoaded;
 
       public static StringTable Strings
       {
@@ -158,11 +159,18 @@ namespace Welririx.Core
          }
       }
 
+      /// <summary>
+      ///    Looks in the loaded assemblies, once the Welririx.* modules beside the program are loaded.
+      /// </summary>
       internal static Type FindType(string p_sName)
       {
-         foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Welririx.*.dll"))
+         if (!s_bModulesLoaded)
          {
-            System.Reflection.Assembly.LoadFrom(file);
+            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Welririx.*.dll"))
+            {
+               System.Reflection.Assembly.LoadFrom(file);
+            }
+            s_bModulesLoaded = true;
          }
          return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(p_sName))
             .FirstOrDefault(t => t != null);
