@@ -82,7 +82,7 @@ namespace Welririx.Billing
       } // CreatePaymentBatch
 
       /// <summary>
-      ///    Loads the batch of BatchKey with its payments; a missing one is a no-data success.
+      ///    Loads the batch of BatchKey; a missing one is a no-data success.
       /// </summary>
       public Result LoadByKey()
       {
@@ -100,13 +100,6 @@ namespace Welririx.Billing
          BatchCount = Converter.CastToInt(batch["BatchCount"]);
          BatchAmount = Convert.ToDecimal(batch["BatchAmount"]);
          BatchStatus = Converter.CastToString(batch["BatchStatus"]);
-         Payments = m_objUser.GetProvider().Query("SELECT * FROM Payment WHERE BatchKey = @p0 ORDER BY PaymentKey", BatchKey)
-            .Rows.Cast<DataRow>().Select(p => new Payment
-            {
-               AccountNumber = Converter.CastToString(p["AccountNumber"]),
-               Amount = Convert.ToDecimal(p["Amount"]),
-               PaymentDate = (DateTime)p["PaymentDate"]
-            }).ToList();
          return Result.Success;
       } // LoadByKey
    } // PaymentBatch
