@@ -90,9 +90,9 @@ namespace Welririx.Billing.Tests
             string tomorrow = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
             Assert.Equal("2,3,4", Search(host, "ebInitiatedOn " + today));
             Assert.Equal("", Search(host, "ebInitiatedOn " + tomorrow));
-            Assert.Equal("2,3,4", Search(host, "ebInitiatedTo " + tomorrow));
-            Assert.Equal("", Search(host, "ebInitiatedTo " + today));
-            Assert.Equal("2,3,4", Search(host, "ebInitiatedOn " + today, "ebInitiatedTo " + tomorrow));
+            Assert.Equal("2,3,4", Search(host, "ebInitiatedTo " + today));
+            Assert.Equal("", Search(host, "ebInitiatedTo " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd")));
+            Assert.Equal("2,3,4", Search(host, "ebInitiatedOn " + today, "ebInitiatedTo " + today));
          }
       }
 

@@ -254,7 +254,8 @@ namespace Welririx.Billing
                 if (l_objResult.IsSuccess && !l_bDuplicateImportPath)
                 {
                     // Both archive folders are created before the database record is written. If
-                    // either folder cannot be created, nothing is saved and the window stays open.
+                    // either folder cannot be created, nothing is saved, the window stays open and
+                    // an error is returned.
                     bool l_bSuccessfulEnsurePath = EnsureFilePathExists(l_objPaymentImportSetup.ImportPath, @"\Processed");
                     bool l_bSuccessfulEnsurePath2 = EnsureFilePathExists(l_objPaymentImportSetup.ImportPath, @"\Rejected");
 
@@ -280,6 +281,10 @@ namespace Welririx.Billing
                                 l_objResult += this.CloseView();
                             }
                         }
+                    }
+                    if (!l_bSuccessfulEnsurePath || !l_bSuccessfulEnsurePath2)
+                    {
+                        l_objResult += new Result(this, 0, ResultSeverity.Error, "Could not create the Processed or Rejected folder under the import path in OnSavePaymentImportSetup().");
                     }
 
 
@@ -498,10 +503,10 @@ namespace Welririx.Billing
                 foreach (IPaymentImportSetup l_objPaymentImportSetupItem in l_objPaymentImportSetupCollection)
                 {
                     // Comparing keys excludes the setup being edited from the check. Paths are
-                    // compared with exact, case-sensitive string equality, so "D:\Pay\" and
-                    // "d:\pay\" count as different paths.
+                    // compared ignoring case, as Windows does, so "D:\Pay\" and "d:\pay\" are
+                    // the same path.
                     if ((p_objPaymentImportSetup.PaymentImportSetupKey != l_objPaymentImportSetupItem.PaymentImportSetupKey) &&
-                        (p_objPaymentImportSetup.ImportPath == l_objPaymentImportSetupItem.ImportPath))
+                        String.Equals(p_objPaymentImportSetup.ImportPath, l_objPaymentImportSetupItem.ImportPath, StringComparison.OrdinalIgnoreCase))
                     {
                         l_bDuplicateImportPath = true;
                         l_objResult += this.DisplayMessage("DUPLICATEIMPORTPATH", "ebImportPath");

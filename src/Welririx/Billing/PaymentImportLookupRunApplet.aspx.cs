@@ -186,6 +186,11 @@ namespace Welririx.Billing
             	DateTime dtmInitiatedBy = Convert.ToDateTime(objInitiatedToBy);
                 if(dtmInitiatedBy != NullDefault.DateTimeDefault)
             	{	
+            		// A plain date means the whole day, so the range ends at its last moment.
+            		if (dtmInitiatedBy.TimeOfDay == TimeSpan.Zero)
+            		{
+            			dtmInitiatedBy = dtmInitiatedBy.AddDays(1).AddTicks(-1);
+            		}
             		stdOp.Add(new IDOperativeByCommonID(m_sProductFamily, "PaymentImportRun.InitiatedDateTime", ComparisonOperator.LessThanEqual, dtmInitiatedBy));
             	}
             }
@@ -451,9 +456,9 @@ namespace Welririx.Billing
                             //Converting the PaymentImportRunDetail Int value into corrresponding ENUM values.
                             dr["StatusEnumColumn"] = Enum.GetName(typeof(PaymentImportStatus), Converter.CastToInt(dr["Status"]));
                             // This is the same split the run type filter uses: schedule key 1
-                            // means One-Off. Keep it in step with the search criteria, or the
+                            // or below means One-Off. Keep it in step with the search criteria, or the
                             // filter and the label will disagree.
-                            if (Converter.CastToInt(dr["ScheduleKey"]).Equals(1))
+                            if (Converter.CastToInt(dr["ScheduleKey"]) <= 1)
                             {
                                 dr["gcProcessType"] = "One-Off";
                             }

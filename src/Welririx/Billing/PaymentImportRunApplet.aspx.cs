@@ -450,10 +450,12 @@ namespace Welririx.Billing
             sFilePath = Converter.CastToString(p_objFileInfo[1]);
             if (sFilePath.Length > 0)
             {
-               // Everything from the last backslash onward is cut off, leaving the folder:
-               // "C:\in\pay.csv" becomes "C:\in". A non-empty path with no backslash makes
-               // LastIndexOf return -1, and Substring then throws.
-               sFilePath = sFilePath.Substring(0, sFilePath.LastIndexOf("\\")).Trim();
+               // Everything from the last backslash or slash onward is cut off, leaving the folder:
+               // "C:\in\pay.csv" becomes "C:\in". A path with neither, such as a relative
+               // "pay.csv", is in the folder the picker showed, so the folder box keeps its value.
+               int iLastSeparator = sFilePath.LastIndexOfAny(new char[] { '\\', '/' });
+               sFilePath = iLastSeparator < 0 ? Converter.CastToString(GetControlValContaining(m_EBImpotDirectoryPath))
+                  : sFilePath.Substring(0, iLastSeparator).Trim();
             }
 
             string sFileName = NullDefault.StringDefault;
@@ -619,10 +621,11 @@ namespace Welririx.Billing
          DropDownBox ddTemplate = (DropDownBox)FindControl(m_DDImportFileTemplate);
          if (ddTemplate != null)
          {
+            // The list is cleared first, so a page loaded again or a template changed does not
+            // add every template a second time.
+            ddTemplate.Items.Clear();
             foreach (IPaymentImportSetup paymentImportSetup in p_objPaymentImportSetups)
             {
-               // Items are appended without clearing the list, so each call adds every template
-               // again after the existing items.
                ddTemplate.Items.Add(new DropDownItem(paymentImportSetup.TemplateID,
                   paymentImportSetup.TemplateID, String.Empty));
             }
