@@ -274,15 +274,13 @@ namespace Welririx.Billing
                 // paging cannot fire mid-setup. It is switched back on once the grid is loaded.
                 pagerObject.Tables[0].DisableAutoPage(); // In AfterDataSourcePage(), set up grid, again
                 
-                DataColumn coStatusEnum = null;
-                coStatusEnum = new DataColumn("StatusEnumColumn", typeof(System.String));
+                DataColumn coStatusEnum = new DataColumn("StatusEnumColumn", typeof(System.String));
                 // The display column takes its caption from the numeric status column, so the grid
                 // header stays the same.
                 coStatusEnum.Caption = pagerObject.Tables[0].DataTable.Columns["status"].Caption;
                 pagerObject.Tables[0].DataTable.Columns.Add(coStatusEnum);
                 
-                DataColumn coPayImpRunType = null;
-                coPayImpRunType = new DataColumn("gcProcessType", typeof(System.String));
+                DataColumn coPayImpRunType = new DataColumn("gcProcessType", typeof(System.String));
                 coPayImpRunType.Caption = "ProcessType";
                 pagerObject.Tables[0].DataTable.Columns.Add(coPayImpRunType);
 
@@ -751,7 +749,7 @@ namespace Welririx.Billing
         private Result DisplayMessage(string p_sMsgID, CmdShowMessageBox.MessageBoxType p_msgType)
         {
             Result result = Result.Success;
-            string strMessageToDisplay = (string)p_sMsgID;
+            string strMessageToDisplay = p_sMsgID;
 
             if (ServerApplication.Strings != null)
             {

@@ -318,19 +318,19 @@ namespace Welririx.Billing
                   }
                   else
                   {
-                     result += new Result(this, (long)ResultCodesApplet.NOTFOUNDData,
+                     result += new Result(this, ResultCodesApplet.NOTFOUNDData,
                         ResultSeverity.ERROR, "Could not retrieve PaymentImportSetup record in OnClickPaymentImportSetupDelete().");
                   }
                }
                else
                {
-                  result += new Result(this, (long)ResultCodesApplet.FAILEDLoad,
+                  result += new Result(this, ResultCodesApplet.FAILEDLoad,
                      ResultSeverity.ERROR, "Error loading PaymentImportSetup component in OnClickPaymentImportSetupDelete().");
                }
             }
             else
             {
-               result += new Result(this, (long)ResultCodesApplet.NULLComponent,
+               result += new Result(this, ResultCodesApplet.NULLComponent,
                   ResultSeverity.ERROR, "Could not retrieve PaymentImportSetup component from CompList in OnClickPaymentImportSetupDelete().");
             }
          }
@@ -435,13 +435,13 @@ namespace Welririx.Billing
             // Handle error finding validation control.
             if (!result.IsSuccess)
             {
-               result += new Result(this, (long)ResultCodesApplet.FAILEDOperation,
+               result += new Result(this, ResultCodesApplet.FAILEDOperation,
                   ResultSeverity.ERROR, "Display Message failed in DisplayMessage().");
             }
          }
          else
          { // Handle error reading resource for local applet message.
-            result += new Result(this, (long)ResultCodesApplet.FAILEDOperation,
+            result += new Result(this, ResultCodesApplet.FAILEDOperation,
                ResultSeverity.ERROR, "Unable to read resource file in DisplayMessage().");
          }
 
@@ -479,7 +479,7 @@ namespace Welririx.Billing
          }
          else
          {
-            result += new Result(this, (long)ResultCodesApplet.NULLComponent,
+            result += new Result(this, ResultCodesApplet.NULLComponent,
                ResultSeverity.ERROR, "Could not retrieve PaymentImportSetup Collection component from CompList in RenderPaymentImportSetups().");
          }
 

@@ -311,7 +311,7 @@ namespace Welririx.Billing
             }
             else
             {
-               result += new Result(this, (long)ResultCodesApplet.NULLComponent,
+               result += new Result(this, ResultCodesApplet.NULLComponent,
                   ResultSeverity.ERROR, "Null PaymentImportRun Object in complist." + result.Description);
             }
          }
@@ -444,10 +444,9 @@ namespace Welririx.Billing
          Result result = Result.Success;
          if (p_objFileInfo != null && p_objFileInfo.Length > NullDefault.IntDefault )
          {
-            string sFilePath = NullDefault.StringDefault;
             // Index 1 is read although the guard only proves at least one element, so a
             // one-element array throws here.
-            sFilePath = Converter.CastToString(p_objFileInfo[1]);
+            string sFilePath = Converter.CastToString(p_objFileInfo[1]);
             if (sFilePath.Length > 0)
             {
                // Everything from the last backslash or slash onward is cut off, leaving the folder:
@@ -458,8 +457,7 @@ namespace Welririx.Billing
                   : sFilePath.Substring(0, iLastSeparator).Trim();
             }
 
-            string sFileName = NullDefault.StringDefault;
-            sFileName = Converter.CastToString(p_objFileInfo[0]);
+            string sFileName = Converter.CastToString(p_objFileInfo[0]);
 
             // These names are decorated while OnCloseImportDirectoryPath uses the bare name, so
             // both forms must find the same edit box.
@@ -490,7 +488,7 @@ namespace Welririx.Billing
          }
          else
          {
-            result += new Result(this, (long)ResultCodesApplet.NULLComponent,
+            result += new Result(this, ResultCodesApplet.NULLComponent,
                ResultSeverity.ERROR, "IPaymentImportRun component is null. " + result.Description);
          }
          return result;
@@ -583,7 +581,7 @@ namespace Welririx.Billing
             }
             else
             {
-               result += new Result(this, (long)ResultCodesApplet.FAILEDLoad,
+               result += new Result(this, ResultCodesApplet.FAILEDLoad,
                   ResultSeverity.ERROR, "Failed to load PaymentImportSetupCollection object in LoadDefaultImportTemplateInformation.");
             }
          }
