@@ -41,8 +41,7 @@ namespace Welririx.Billing
 		#endregion
 		
 	    /// <summary>
-	    /// Result codes this applet attaches to its own errors. Some error paths pass a literal 0
-	    /// instead, which has the same value as NULLComponent.
+	    /// Result codes this applet attaches to its own errors.
 	    /// </summary>
 	    public struct ResultCodesApplet
 	    {
@@ -139,7 +138,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        l_objResult += new Result(this, 0, ResultSeverity.Error, "Could not retrieve PaymentImportSetup component from complist in InitView().");
+                        l_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Could not retrieve PaymentImportSetup component from complist in InitView().");
                     }
                 }
             }
@@ -183,7 +182,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_objResult += new Result(this, 0, ResultSeverity.Error, "Could not retrieve PaymentImportSetup component from complist in OnClickPaymentImportPathPopup().");
+                l_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Could not retrieve PaymentImportSetup component from complist in OnClickPaymentImportPathPopup().");
             }
             
             return l_objResult;
@@ -220,7 +219,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    l_objResult += new Result(this, 0, ResultSeverity.Error, "Could not retrieve PaymentImportSetup component from complist in OnClosePaymentImportPathPopup().");
+                    l_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Could not retrieve PaymentImportSetup component from complist in OnClosePaymentImportPathPopup().");
                 }
 
                 if (l_objResult.IsSuccess)
@@ -284,7 +283,7 @@ namespace Welririx.Billing
                     }
                     if (!l_bSuccessfulEnsurePath || !l_bSuccessfulEnsurePath2)
                     {
-                        l_objResult += new Result(this, 0, ResultSeverity.Error, "Could not create the Processed or Rejected folder under the import path in OnSavePaymentImportSetup().");
+                        l_objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Could not create the Processed or Rejected folder under the import path in OnSavePaymentImportSetup().");
                     }
 
 
@@ -292,7 +291,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_objResult += new Result(this, 0, ResultSeverity.Error, "Could not retrieve PaymentImportSetup component from complist in OnSavePaymentImportSetup().");
+                l_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Could not retrieve PaymentImportSetup component from complist in OnSavePaymentImportSetup().");
             }
 
             return l_objResult;
@@ -438,7 +437,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_objResult += new Result(this, 0, ResultSeverity.Error, "Could not retrieve PaymentImportSetup component from complist in RenderPaymentImportSetup().");
+                l_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Could not retrieve PaymentImportSetup component from complist in RenderPaymentImportSetup().");
             }
 
             if (l_objResult.IsSuccess)
@@ -485,7 +484,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_objResult += new Result(this, 0, ResultSeverity.Error, "Could not retrieve PaymentImportSetup Collection component from complist in ValidateDefaultPaymentImportSetup().");
+                l_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Could not retrieve PaymentImportSetup Collection component from complist in ValidateDefaultPaymentImportSetup().");
             }
 
             return l_objResult;
@@ -516,7 +515,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_objResult += new Result(this, 0, ResultSeverity.Error, "Could not retrieve PaymentImportSetup Collection component from complist in ValidateDefaultPaymentImportSetup().");
+                l_objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Could not retrieve PaymentImportSetup Collection component from complist in ValidateDefaultPaymentImportSetup().");
             }
 
             p_bDuplicateImportPath = l_bDuplicateImportPath;

@@ -291,7 +291,7 @@ namespace Welririx.Billing
             else
             {
                 // The failure is wrapped as terminal, with the earlier description appended.
-                result += new Result(this, 1, ResultSeverity.Terminal, ("Error in PerformSearch()." + result.Description));
+                result += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Terminal, ("Error in PerformSearch()." + result.Description));
             } 
             return result;
         }
@@ -728,7 +728,7 @@ namespace Welririx.Billing
                             }
                             dbxPaymentImportTemplate.SelectedText = p_TemplateID;
                         }
-                        else if (result.Code == 47000)
+                        else if (result.Code == PaymentImportConstants.ResultCodes.NOTFOUND)
                         {
                             result = DisplayMessage("FILENOTFOUND", CmdShowMessageBox.MessageBoxType.Warning);
                         }

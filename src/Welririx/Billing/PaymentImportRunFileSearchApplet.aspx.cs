@@ -35,9 +35,7 @@ namespace Welririx.Billing
       {
          get
          {
-            // This path is built from a literal instead of m_PAYMENTIMPORTRUNFILESEARCHPage, so a
-            // page rename has to change both.
-            return PagePath + "/PaymentImportRunFileSearch.ascx";
+            return PagePath + "/" + m_PAYMENTIMPORTRUNFILESEARCHPage;
          }
       } // PageUrl
 

@@ -36,9 +36,7 @@ namespace Welririx.Billing
       {
          get
          {
-            // This path is built from a literal instead of m_PAYMENTIMPORTRUNKEYSEARCHPage, so a
-            // page rename has to change both.
-            return PagePath + "/PaymentImportRunKeySearch.ascx";
+            return PagePath + "/" + m_PAYMENTIMPORTRUNKEYSEARCHPage;
          }
       } // PageUrl
 
