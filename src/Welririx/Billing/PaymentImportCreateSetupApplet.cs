@@ -26,7 +26,7 @@ namespace Welririx.Billing
 	/// </summary>
 	public class PaymentImportCreateSetupApplet : ChildVisualApplet
 	{
-		#region Private Constants"
+		#region Private Constants
 
         private const string m_PAYMENTIMPORTSETUP = "PaymentImportSetup";
         private const string m_PAYMENTIMPORTSETUPS = "PaymentImportSetups";
@@ -102,7 +102,7 @@ namespace Welririx.Billing
             return l_Result;
         }//function SetDefaultValues ends
 
-        #endregion "End of Properties"
+        #endregion
 
         #region "Methods: Init Render"
         /// <summary>

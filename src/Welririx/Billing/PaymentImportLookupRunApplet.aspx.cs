@@ -166,32 +166,32 @@ namespace Welririx.Billing
             }
             
             
-            object objInitiatedBy = base.GetControlValueContaining
+            object objInitiatedOn = base.GetControlValueContaining
                                                            (m_INITIATEDONEditBox);
-            if(objInitiatedBy != null)
+            if(objInitiatedOn != null)
             {
-            	DateTime dtmInitiatedBy = Convert.ToDateTime(objInitiatedBy);
-                if(dtmInitiatedBy != NullDefault.DateTimeDefault)
+            	DateTime dtmInitiatedOn = Convert.ToDateTime(objInitiatedOn);
+                if(dtmInitiatedOn != NullDefault.DateTimeDefault)
             	{	
             		// Together with the To box this makes an inclusive range. Either end can be
             		// left empty to leave that side open.
-            		stdOp.Add(new IDOperativeByCommonID(m_sProductFamily, "PaymentImportRun.InitiatedDateTime", ComparisonOperator.GreaterThanEqual, dtmInitiatedBy));
+            		stdOp.Add(new IDOperativeByCommonID(m_sProductFamily, "PaymentImportRun.InitiatedDateTime", ComparisonOperator.GreaterThanEqual, dtmInitiatedOn));
             	}
             }
             	
-            object objInitiatedToBy = base.GetControlValueContaining
+            object objInitiatedTo = base.GetControlValueContaining
                                                            (m_INITIATEDTOEditBox);
-            if(objInitiatedToBy != null)
+            if(objInitiatedTo != null)
             {
-            	DateTime dtmInitiatedBy = Convert.ToDateTime(objInitiatedToBy);
-                if(dtmInitiatedBy != NullDefault.DateTimeDefault)
+            	DateTime dtmInitiatedTo = Convert.ToDateTime(objInitiatedTo);
+                if(dtmInitiatedTo != NullDefault.DateTimeDefault)
             	{	
             		// A plain date means the whole day, so the range ends at its last moment.
-            		if (dtmInitiatedBy.TimeOfDay == TimeSpan.Zero)
+            		if (dtmInitiatedTo.TimeOfDay == TimeSpan.Zero)
             		{
-            			dtmInitiatedBy = dtmInitiatedBy.AddDays(1).AddTicks(-1);
+            			dtmInitiatedTo = dtmInitiatedTo.AddDays(1).AddTicks(-1);
             		}
-            		stdOp.Add(new IDOperativeByCommonID(m_sProductFamily, "PaymentImportRun.InitiatedDateTime", ComparisonOperator.LessThanEqual, dtmInitiatedBy));
+            		stdOp.Add(new IDOperativeByCommonID(m_sProductFamily, "PaymentImportRun.InitiatedDateTime", ComparisonOperator.LessThanEqual, dtmInitiatedTo));
             	}
             }
             

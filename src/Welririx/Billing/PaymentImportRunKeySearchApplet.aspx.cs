@@ -55,24 +55,24 @@ namespace Welririx.Billing
       /// <summary>
       ///    Initializes the search view, filtered by the given run key when one is supplied.
       /// </summary>
-      /// <param name="p_sPaymentImportRunKey">The payment import run key to search for.</param>
+      /// <param name="p_iPaymentImportRunKey">The payment import run key to search for.</param>
       /// <returns>
       ///    A succeeded or failed result.
       /// </returns>
-      public Result InitView(int p_sPaymentImportRunKey)
+      public Result InitView(int p_iPaymentImportRunKey)
       {
          Result result = Result.Success;
 
          // Only a key above NullDefault.IntDefault adds the equality filter; any other key opens
          // the search without a filter.
-         if (p_sPaymentImportRunKey > NullDefault.IntDefault)
+         if (p_iPaymentImportRunKey > NullDefault.IntDefault)
          {
             DBOperativeCollection searchKey = new DBOperativeCollection();
 
             searchKey.Add(new IDOperativeByCommonID(m_PRODUCTFAMILY, 
                                                     "PaymentImportRun.PaymentImportRunKey", 
                                                     ComparisonOperator.EQ, 
-                                                    p_sPaymentImportRunKey));
+                                                    p_iPaymentImportRunKey));
 
             result += base.InitView(true, true, PageUrl, searchKey);
          }
